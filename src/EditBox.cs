@@ -225,8 +225,8 @@ namespace RalneVo.Controls
 							SelectedText == Text || 
 							(SelectionStart == 0 && !Text.StartsWith("-")))))
 						{
-							// allow BackSpace always though
-							if (e.KeyChar != 8)
+							// allow control keys (BackSpace, clipboard shortcuts) always though
+							if (!Char.IsControl(e.KeyChar))
 								e.Handled = true;
 						}
 					}
@@ -263,10 +263,10 @@ namespace RalneVo.Controls
 						Text.Length <= 0 || 
 						SelectedText == Text)))				// only 1 keysep when decimals are allowed, no separator when whole selected
 					{
-						// Char 8 is BackSpace, which is never suppressed so that entries can
-						// always be shortened.
-						if (e.KeyChar != 8)
-							e.Handled = true;		// allow BackSpace always
+						// Control keys such as BackSpace and the clipboard shortcuts are never
+						// suppressed, so that entries can always be shortened, copied and pasted.
+						if (!Char.IsControl(e.KeyChar))
+							e.Handled = true;		// allow control keys always
 					}
 					break;
 			}
@@ -278,6 +278,7 @@ namespace RalneVo.Controls
 		/// </summary>
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
+			base.OnMouseDown(e);
 			// Only valid content can be dragged out, and it is offered as a copy.
 			if (allowDrag && ValidateContent(Text))
 				DoDragDrop(Text, DragDropEffects.Copy);
@@ -290,6 +291,7 @@ namespace RalneVo.Controls
 		{
 			// Cancelling keeps focus in the control until the content passes validation.
 			e.Cancel = !ValidateContent(Text);
+			base.OnValidating(e);
 		}
 
 		/// <summary>
@@ -310,6 +312,7 @@ namespace RalneVo.Controls
 					BackColor = SystemColors.Highlight;
 				}
 			}
+			base.OnDragEnter(e);
 		}
 
 		/// <summary>
@@ -318,6 +321,7 @@ namespace RalneVo.Controls
 		protected override void OnDragLeave(EventArgs e)
 		{
 			ResetBackColor();
+			base.OnDragLeave(e);
 		}
 
 		/// <summary>
@@ -328,6 +332,7 @@ namespace RalneVo.Controls
 			// The drop is accepted only after OnDragEnter has validated this same string.
 			Text = (string)e.Data.GetData("System.String");
 			ResetBackColor();
+			base.OnDragDrop(e);
 		}
 		#endregion
 
@@ -359,6 +364,12 @@ namespace RalneVo.Controls
 							if (Double.TryParse(minValue, NumberStyles.Integer, Thread.CurrentThread.CurrentCulture.NumberFormat, out minVal) 
 							  && Double.TryParse(maxValue, NumberStyles.Integer, Thread.CurrentThread.CurrentCulture.NumberFormat, out maxVal))
 							{
+								// A limit left at "0" past the other one is open, so MinValue "1"
+								// alone accepts 1 and up.
+								if (maxValue == "0" && maxVal < minVal)
+									maxVal = Double.MaxValue;
+								if (minValue == "0" && maxVal < minVal)
+									minVal = Double.MinValue;
 								// Bounds are inclusive. For MinValue "1" and MaxValue "10", both 1
 								// and 10 pass and 11 fails.
 								return minVal <= currVal && currVal <= maxVal;
@@ -383,6 +394,10 @@ namespace RalneVo.Controls
 							if (Double.TryParse(minValue, NumberStyles.Float, Thread.CurrentThread.CurrentCulture.NumberFormat, out minVal) 
 							  && Double.TryParse(maxValue, NumberStyles.Float, Thread.CurrentThread.CurrentCulture.NumberFormat, out maxVal))
 							{
+								if (maxValue == "0" && maxVal < minVal)
+									maxVal = Double.MaxValue;
+								if (minValue == "0" && maxVal < minVal)
+									minVal = Double.MinValue;
 								return minVal <= currVal && currVal <= maxVal;
 							}
 						}

@@ -51,6 +51,8 @@ namespace RalneVo.Controls.Tests
 			public void Drop(string s) { OnDragDrop(Drag(s)); }
 
 			public void LeaveDrag() { OnDragLeave(EventArgs.Empty); }
+
+			public void Press() { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)); }
 		}
 
 		public EditBoxTests()
@@ -70,6 +72,7 @@ namespace RalneVo.Controls.Tests
 			Assert.True(box.Refuses('-', "-5", 0));
 			Assert.True(box.Refuses('-', "5", 1));
 			Assert.False(box.Refuses((char)8, "5", 1));
+			Assert.False(box.Refuses((char)22, "5", 1));
 		}
 
 		[Fact]
@@ -82,6 +85,7 @@ namespace RalneVo.Controls.Tests
 			Assert.True(box.Refuses('.', "3.1", 3));
 			box.DecimalDigits = 2;
 			Assert.True(box.Refuses('5', "3.14", 4));
+			Assert.False(box.Refuses((char)3, "3.14", 4));
 			Assert.False(box.Refuses('5', "3.14", 1));
 			Assert.False(box.Refuses('5', "3.14", 0));
 			box.DecimalDigits = 0;
@@ -126,6 +130,13 @@ namespace RalneVo.Controls.Tests
 			Assert.True(box.Cancels("abc"));
 			box.MinValue = box.MaxValue = "0";
 			Assert.False(box.Cancels("11"));
+			box.MinValue = "1";
+			Assert.False(box.Cancels("11"));
+			Assert.True(box.Cancels("0"));
+			int handled = 0;
+			box.Validating += delegate { handled++; };
+			box.Cancels("5");
+			Assert.Equal(1, handled);
 
 			box.ContentType = EditBoxContentType.Double;
 			box.MinValue = "0.5";
@@ -133,12 +144,20 @@ namespace RalneVo.Controls.Tests
 			Assert.False(box.Cancels("1.5"));
 			Assert.True(box.Cancels("0.4"));
 			Assert.True(box.Cancels("x"));
+			box.MaxValue = "0";
+			Assert.False(box.Cancels("2"));
 		}
 
 		[Fact]
 		public void DropIn()
 		{
 			Box box = new Box(EditBoxContentType.Integer);
+			int raised = 0;
+			box.MouseDown += delegate { raised++; };
+			box.DragEnter += delegate { raised++; };
+			box.DragLeave += delegate { raised++; };
+			box.DragDrop += delegate { raised++; };
+			box.Press();
 			box.Text = "5";
 			Color normal = box.BackColor;
 			Assert.Equal(DragDropEffects.None, box.EnterDrag("x"));
@@ -152,6 +171,7 @@ namespace RalneVo.Controls.Tests
 			box.Drop("7");
 			Assert.Equal("7", box.Text);
 			Assert.Equal(normal, box.BackColor);
+			Assert.Equal(7, raised);
 		}
 
 		[Fact]
