@@ -38,10 +38,7 @@ namespace RalneVo.Controls
 			// The separator is static and read only once, from the culture of the first instance
 			// created. Later culture changes do not affect key filtering.
 			if (decSep == 0)
-			{
-				CultureInfo ci = (CultureInfo)Thread.CurrentThread.CurrentCulture.Clone();
-				decSep = ci.NumberFormat.NumberDecimalSeparator[0];
-			}
+				decSep = Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator[0];
 		}
 
 		/// <summary>
